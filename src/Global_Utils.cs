@@ -25,6 +25,7 @@ namespace PST_RestorerLogic
                     byte[] byteContents = Encoding.Unicode.GetBytes(strText);
                     SHA256 hash = new SHA256CryptoServiceProvider();
                     byte[] hashText = hash.ComputeHash(byteContents);
+                    hash.Dispose();
 
                     //32Byte hashText separate
                     //hashCodeStart = 0~7  8Byte

@@ -70,10 +70,9 @@ namespace PST_RestorerLogic
                         TemppstStore = curSession.Stores.AddPSTStore(fi.FullName, Missing.Value, Missing.Value);                        
 
                         #region Restore PST Object
-                            FileInfo[] syncFiles = rootDir.GetFiles("*.DK_ExchSyncData");
-                            // The folder name comes from the first sync file in this directory,
-                            // not from the data file being restored, so every data file here uses
-                            // the same name.
+                            FileInfo[] syncFiles = rootDir.GetFiles(Path.GetFileNameWithoutExtension(fi.Name) + ".DK_ExchSyncData");
+                            // The folder name comes from the sync file named like the data file
+                            // being restored.
                             FolderData syncData1 = new FolderData(syncFiles[0].FullName);                            
                             syncData1.Desrialize();
                             string newFolderName = syncData1.DataFullName;
@@ -98,6 +97,8 @@ namespace PST_RestorerLogic
                     {
                         WriteToLog("Error Restoring a pst : " + fi.FullName);
                         WriteToLog(r.Message);
+                        if (TemppstStore != null)
+                            TemppstStore.Remove();
                     }
                 }
 
