@@ -90,7 +90,7 @@ namespace PST_RestorerLogic
                             // Saves the target before detaching the temporary store, so copied
                             // items are written out each time a file is restored.
                             TargetpstStore.Save();
-                            ((RDOPstStore)TemppstStore).Remove();
+                            TemppstStore.Remove();
                         #endregion                        
                     }
                     catch (Exception r)
