@@ -73,9 +73,9 @@ namespace PST_RestorerLogic
                             FileInfo[] syncFiles = rootDir.GetFiles(Path.GetFileNameWithoutExtension(fi.Name) + ".DK_ExchSyncData");
                             // The folder name comes from the sync file named like the data file
                             // being restored.
-                            FolderData syncData1 = new FolderData(syncFiles[0].FullName);                            
-                            syncData1.Desrialize();
-                            string newFolderName = syncData1.DataFullName;
+                            FolderData syncData = new FolderData(syncFiles[0].FullName);                            
+                            syncData.Desrialize();
+                            string newFolderName = syncData.DataFullName;
                             // Keeps only the part after the last backslash and drops the sync
                             // extension, so a folder's name is its bare file name.
                             newFolderName = newFolderName.Substring(newFolderName.LastIndexOf('\\') + 1);
