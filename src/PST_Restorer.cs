@@ -15,14 +15,14 @@ namespace PST_RestorerLogic
     {
         string destPSTFile = "Recovered.pst";
         string sourcePath = string.Empty;
-        bool ClearDeletedMessaged = false;
+        bool ClearDeletedMessages = false;
         string TempFolder = ".\\TEMP";
         string pst_Ext = ".DK_ExchData";
         IRDOPstStore TargetpstStore = null;
         public PST_Restorer(string SourcePath, bool clearDeletedMsgs)
         {
             sourcePath = SourcePath;
-            ClearDeletedMessaged = clearDeletedMsgs;            
+            ClearDeletedMessages = clearDeletedMsgs;            
         }
 
         public void RestorePST()
